@@ -101,6 +101,7 @@ namespace horizon.CleaningMachineLib
             // aside so rotation does not skew the mapping.
             splitter.Split();
             NPointCalib(splitter.SameAnglePoints);
+            CalcRotationCenter(splitter.SameCoordPoints);
         }
 
         private void NPointCalib(List<PointPair> sameAnglePointPairs)

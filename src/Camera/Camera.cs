@@ -4,7 +4,6 @@ using System.Collections.Concurrent;
 using System.Threading;
 using HorizonVisionLib.Basic;
 using HalconDotNet;
-using MyCamera;
 
 namespace horizon.CleaningMachineLib.Camera
 {
@@ -91,6 +90,36 @@ namespace horizon.CleaningMachineLib.Camera
             // throw.
             HImage img = new HImage(files[_index++]);
             return new CeImage(img,0, "T11", "T1");
+        }
+
+        #endregion
+
+        #region 连续采图功能
+
+        /// <summary>
+        /// 开始连续采图：线程依次读取图片放入 ImageQ
+        /// </summary>
+        public void StartAcquire()
+        {
+            if (_threadEnable) { return; }
+            _threadEnable = true;
+            _acqThread = new Thread(() =>
+            {
+                while (_threadEnable)
+                {
+                    CeImage img = Acquire();
+                    if (img != null) { _imageQ.Enqueue(img); }
+                    Thread.Sleep(50);
+                }
+            });
+            _acqThread.IsBackground = true;
+            _acqThread.Start();
+        }
+
+        public void StopAcquire()
+        {
+            _threadEnable = false;
+            _acqThread?.Join();
         }
 
         #endregion
