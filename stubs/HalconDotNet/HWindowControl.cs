@@ -69,14 +69,16 @@ namespace HalconDotNet
     public class HSmartWindowControl : HWindowControl
     {
         /// <summary>
-        /// Shows the whole image, by default the one shown.
+        /// Shows the whole image, by default the one shown, centred and keeping its aspect ratio.
         /// </summary>
         public void SetFullImagePart(HImage image = null)
         {
             image = image ?? HalconWindow.Image;
-            if (image != null)
+            if (image != null && ClientSize.Width > 0 && ClientSize.Height > 0)
             {
-                ImagePart = new Rectangle(0, 0, image.Width, image.Height);
+                double scale = Math.Max((double)image.Width / ClientSize.Width, (double)image.Height / ClientSize.Height);
+                int width = (int)Math.Round(ClientSize.Width * scale), height = (int)Math.Round(ClientSize.Height * scale);
+                ImagePart = new Rectangle((image.Width - width) / 2, (image.Height - height) / 2, width, height);
                 Invalidate();
             }
         }

@@ -32,16 +32,16 @@ namespace HorizonVisionLib.Tools
             {
                 return new RunStatus(false, "No code read");
             }
+            // The outline is the parallelogram on the first three corner points the reader gives.
             ResultPoint[] points = result.ResultPoints;
-            if (points.Length > 0)
+            if (points.Length >= 3)
             {
                 var rows = new HTuple();
                 var columns = new HTuple();
                 foreach (int i in new[] { 0, 1, 2, 3, 0 })
                 {
-                    ResultPoint p = points[Math.Min(i, points.Length - 1)];
-                    rows.Append(p.Y + region.Y);
-                    columns.Append(p.X + region.X);
+                    rows.Append((i == 3 ? points[0].Y + points[2].Y - points[1].Y : points[i].Y) + region.Y);
+                    columns.Append((i == 3 ? points[0].X + points[2].X - points[1].X : points[i].X) + region.X);
                 }
                 var outline = new HXLDCont();
                 outline.GenContourPolygonXld(rows, columns);
