@@ -32,7 +32,7 @@ namespace HorizonVisionLib.Tools
         public List<StaticGraphic> Graphics { get; } = new List<StaticGraphic>();
 
         /// <summary>
-        /// Throws when there is no input image.
+        /// Throws when there is no input image or the rectangle lies outside it.
         /// </summary>
         public void Run()
         {
@@ -43,6 +43,10 @@ namespace HorizonVisionLib.Tools
             var full = new Rectangle(0, 0, image.Width, image.Height);
             Rectangle region = Row2 > Row1 && Column2 > Column1
                 ? Rectangle.Intersect(full, new Rectangle(Column1, Row1, Column2 - Column1, Row2 - Row1)) : full;
+            if (region.Width == 0 || region.Height == 0)
+            {
+                throw new InvalidOperationException(Name + ": the rectangle lies outside the image");
+            }
             RunStatus = Compute(image, region);
         }
 
