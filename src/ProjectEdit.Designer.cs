@@ -379,7 +379,6 @@ namespace horizon.CleaningMachineLib {
             this.gpPhotoPosition.TabIndex = 47;
             this.gpPhotoPosition.TabStop = false;
             this.gpPhotoPosition.Text = "拍照位置";
-            this.gpPhotoPosition.Visible = false;
             // 
             // btnPhotoPositionSet
             // 
@@ -487,7 +486,6 @@ namespace horizon.CleaningMachineLib {
             this.gpNozzlePosition.TabIndex = 47;
             this.gpNozzlePosition.TabStop = false;
             this.gpNozzlePosition.Text = "吸嘴凹口位置";
-            this.gpNozzlePosition.Visible = false;
             // 
             // btnNozzlePositionSet
             // 
