@@ -32,9 +32,13 @@ namespace HalconDotNet
             {
                 if (obj is HImage image)
                 {
-                    Bitmap?.Dispose();
-                    Image = image;
-                    Bitmap = image.ToBitmap();
+                    // Showing the same image again (a repaint of its graphics) keeps its bitmap.
+                    if (image != Image)
+                    {
+                        Bitmap?.Dispose();
+                        Image = image;
+                        Bitmap = image.ToBitmap();
+                    }
                     Contours.Clear();
                 }
                 else if (obj is HXLDCont contour)
