@@ -86,6 +86,7 @@ namespace horizon.CleaningMachineLib {
         /// </summary>
         public void UpdateProject() {
             _project = CleaningVisionFunctions._App.CurrentProject;
+            _selectedVisionJob = null;  // The previous project's job is not in the new one.
             if (_project != null) {
                 UpdateUIByProduct();                
             }           
@@ -115,8 +116,6 @@ namespace horizon.CleaningMachineLib {
             }
             treeView1.ExpandAll();
             treeView1.EndUpdate();
-            // _selectedVisionJob must still be in VisionJobs here; IndexOf would return -1 and the
-            // index lookup would throw.
             if (_selectedVisionJob != null) {
                 treeView1.SelectedNode = root.Nodes[_project.VisionJobs.IndexOf(_selectedVisionJob)];
                 HighLightSelectedTask();

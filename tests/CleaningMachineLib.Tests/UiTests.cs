@@ -107,6 +107,16 @@ namespace horizon.CleaningMachineLib.Tests
                     Click(edit, "btnNozzlePositionSet");
                     Click(edit, "btnSave");
                     timer.Stop();
+
+                    // A job picked, then a recipe loaded: the control shows that recipe whole, and the
+                    // photo position left in its box from TestProduct (200) gives way to the recipe's.
+                    var tree = Find<TreeView>(edit, "treeView1");
+                    tree.SelectedNode = tree.Nodes[0].Nodes[0];
+                    CleaningVisionFunctions.LoadProject("EditTest");
+                    edit.UpdateProject();
+                    Assert.Equal(2, tree.Nodes[0].Nodes.Count);
+                    Assert.Equal(1.5m, Find<NumericUpDown>(edit, "numNozzlePositionX").Value);
+                    Assert.Equal(0m, Find<NumericUpDown>(edit, "numPhotoPositionX").Value);
                 }
             });
 
