@@ -83,9 +83,9 @@ namespace horizon.CleaningMachineLib
 
                     // Header lines also reach this split, but they yield one field and are
                     // skipped. Only lines with at least two fields become points, and any extra
-                    // fields are ignored. A leading space or a ", " separator gives an empty
-                    // field, which fails to parse.
-                    var sp = line.Split(new char[] { ',', ' ' });
+                    // fields are ignored. Empty fields, as from a leading space or a ", "
+                    // separator, are dropped.
+                    var sp = line.Split(new char[] { ',', ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
 
                     if (sp.Length >= 2)
                     {
@@ -107,11 +107,10 @@ namespace horizon.CleaningMachineLib
 
         private PointD GetPointD(string[] data)
         {
-            // Parsed with the current culture, so under a locale that uses a comma as the decimal
-            // separator, "1.5" is read differently or fails. Non-numeric text throws
-            // FormatException.
-            var x = System.Convert.ToDouble(data[0]);
-            var y = System.Convert.ToDouble(data[1]);
+            // Parsed with the invariant culture, so "1.5" reads the same under every locale.
+            // Non-numeric text throws FormatException.
+            var x = System.Convert.ToDouble(data[0], System.Globalization.CultureInfo.InvariantCulture);
+            var y = System.Convert.ToDouble(data[1], System.Globalization.CultureInfo.InvariantCulture);
 
             return new PointD(x, y);
         }

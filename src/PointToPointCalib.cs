@@ -151,7 +151,7 @@ namespace horizon.CleaningMachineLib
 
         public void Transform(double row, double column, out double axis1, out double axis2)
         {
-            if (this._homMat2D == null)
+            if (!this.Calibrated)
             {
                 throw new Exception("未标定");
             }
@@ -161,8 +161,8 @@ namespace horizon.CleaningMachineLib
 
         /// <summary>
         /// Returns -9999 when not calibrated. Otherwise it maps each axis point back to image space
-        /// with the inverse transform and returns sqrt(sum of squared errors) / count. Example:
-        /// errors of 3 and 4 pixels over 2 points give sqrt(25)/2 = 2.5.
+        /// with the inverse transform and returns sqrt(sum of squared errors / count). Example:
+        /// errors of 3 and 4 pixels over 2 points give sqrt(25 / 2) = 3.54.
         /// </summary>
         public double Rms
         {
@@ -181,7 +181,7 @@ namespace horizon.CleaningMachineLib
                         double diff = (row - this._pointPairs[i].Row) * (row - this._pointPairs[i].Row) + (column - this._pointPairs[i].Column) * (column - this._pointPairs[i].Column);
                         sum += diff;
                     }
-                    result = Math.Sqrt(sum) / Count;
+                    result = Math.Sqrt(sum / Count);
                 }
 
                 return result;

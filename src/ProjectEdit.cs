@@ -100,9 +100,9 @@ namespace horizon.CleaningMachineLib {
             UpdatePositions();
         }
         private void UpdateTreeView() {
-            // With no jobs the tree is left untouched, so nodes from the previous project can stay
-            // visible.
+            // With no jobs the tree is only emptied, so no node of the previous project stays.
             if (_project.VisionJobs.Count == 0) {
+                treeView1.Nodes.Clear();
                 return;
             }
             treeView1.BeginUpdate();
@@ -241,13 +241,15 @@ namespace horizon.CleaningMachineLib {
                 txtProjectName.Enabled = false;
                 btnConfirm.Enabled = false;
                 string projectName = txtProjectName.Text;
-                // Names are checked against folder names under App.ProductFolder with an ordinal,
-                // case-sensitive compare, since each project is stored in its own folder.
+                // Names are checked against folder names under App.ProductFolder, ignoring case as
+                // the Windows file system does, since each project is stored in its own folder.
                 if (ProjectsContains(projectName)) {
                     MessageBox.Show(string.Format("已包含此专案\r\n{0}", projectName));
                     // On a duplicate the box is reset to the current project's name, which for a
-                    // fresh Project may be empty, and the name box and Confirm stay disabled.
+                    // fresh Project may be empty, and the name box and Confirm are enabled again.
                     txtProjectName.Text = _project.Name;
+                    txtProjectName.Enabled = true;
+                    btnConfirm.Enabled = true;
                     return;
                 } else {
                     _project.Name = projectName;
@@ -269,7 +271,7 @@ namespace horizon.CleaningMachineLib {
                 int vfolderLength = folder.Length;
                 // Takes the text after the last separator, so "...\\Products\\ABC" gives "ABC".
                 string projectfolder = folder.Substring(lastIndex + 1, vfolderLength - lastIndex - 1);
-                if (string.CompareOrdinal(name, projectfolder) == 0) {
+                if (string.Compare(name, projectfolder, StringComparison.OrdinalIgnoreCase) == 0) {
                     result = true;
                     break;
                 }
@@ -425,7 +427,13 @@ namespace horizon.CleaningMachineLib {
                 return;
 
             HalconDotNet.HImage hobject_image = new HalconDotNet.HImage();
-            hobject_image.ReadImage(filename);
+            try {
+                hobject_image.ReadImage(filename);
+            }
+            catch (Exception exception) {
+                ShowException(exception);
+                return;
+            }
             _windowControl.ClearGraphics();
             // The combo text is passed for both name arguments of the image.
             _view = new CeImage(hobject_image, 0, cmbSelectCamera.Text, cmbSelectCamera.Text);
@@ -703,13 +711,14 @@ namespace horizon.CleaningMachineLib {
         //保存专案
         private void btnSave_Click(object sender, EventArgs e) {
             try {
-                // If Save throws, the button stays disabled.
+                // If Save throws, the button is enabled again after the message, for another try.
                 btnSave.Enabled = false;
                 SaveProduct();
                 btnSave.Enabled = true;
             }
             catch (Exception exception) {
                 ShowException(exception);
+                btnSave.Enabled = true;
             }
         }
         private void SaveProduct() {

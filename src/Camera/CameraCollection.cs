@@ -128,15 +128,14 @@ namespace horizon.CleaningMachineLib.Camera
             }
      
 
-            // Sorts by No as a string with nulls first, so a null No then fails in the sequence
-            // check below.
-            _cameraSettings.Sort((cam1, cam2) => cam1.No == null && cam2.No == null ? 0 : cam1.No == null ? -1 : cam2.No == null ? 1 : cam1.No.CompareTo(cam2.No));
+            // Sorts by No, shorter first and then as a string, so "T10" follows "T9"; nulls come
+            // first and then fail in the sequence check below.
+            _cameraSettings.Sort((cam1, cam2) => cam1.No == null && cam2.No == null ? 0 : cam1.No == null ? -1 : cam2.No == null ? 1 : cam1.No.Length != cam2.No.Length ? cam1.No.Length - cam2.No.Length : cam1.No.CompareTo(cam2.No));
             int sequence = 1;
             foreach (CameraSetting cameraSetting in _cameraSettings)
             {
                 // After sorting, numbers must run 1, 2, 3… after one leading character, without
-                // gaps or duplicates. String order puts "C10" before "C2", so ten or more cameras
-                // fail this check.
+                // gaps or duplicates.
                 if (Convert.ToInt32(cameraSetting.No.Substring(1, cameraSetting.No.Length - 1)) != (sequence)) { throw new Exception("相机设定序号不对"); }
                 sequence++;
             }

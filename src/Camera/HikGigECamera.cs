@@ -68,9 +68,9 @@ namespace horizon.CleaningMachineLib.Camera
 
             var image = new HImage();
 
-            // Mono8 frames go into the queue as single-channel images. The Bayer and packed types
-            // below are passed through CfaToRgb and arrive as RGB images. Any other pixel type is
-            // dropped, and no signal is released for it.
+            // Mono8 frames go into the queue as single-channel images. The Bayer types below are
+            // passed through CfaToRgb and the packed types are read as interleaved colour, so both
+            // arrive as RGB images. Any other pixel type is dropped, and no signal is released for it.
             if (pFrameInfo.enPixelType == MyCamera.MvGvspPixelType.PixelType_Gvsp_Mono8)
             {
                 fixed (byte* ptr = &buffer[0])
@@ -81,10 +81,9 @@ namespace horizon.CleaningMachineLib.Camera
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
 
-                    // Releases the one-slot semaphore that Acquire and ManualAcquire wait on. A
-                    // second Release before a Wait throws SemaphoreFullException, because the
-                    // maximum count is 1.
-                    if (_manualTrigger)
+                    // Releases the one-slot semaphore that Acquire and ManualAcquire wait on, unless
+                    // a frame that nobody waited for already did (its maximum count is 1).
+                    if (_manualTrigger && _trigEvent.CurrentCount == 0)
                     {
                         _trigEvent.Release();
                     }
@@ -100,7 +99,7 @@ namespace horizon.CleaningMachineLib.Camera
                     ImageQ.Enqueue(temp);
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
-                    if (_manualTrigger)
+                    if (_manualTrigger && _trigEvent.CurrentCount == 0)
                     {
                         _trigEvent.Release();
                     }
@@ -116,7 +115,7 @@ namespace horizon.CleaningMachineLib.Camera
                     ImageQ.Enqueue(temp);
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
-                    if (_manualTrigger)
+                    if (_manualTrigger && _trigEvent.CurrentCount == 0)
                     {
                         _trigEvent.Release();
                     }
@@ -132,7 +131,7 @@ namespace horizon.CleaningMachineLib.Camera
                     ImageQ.Enqueue(temp);
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
-                    if (_manualTrigger)
+                    if (_manualTrigger && _trigEvent.CurrentCount == 0)
                     {
                         _trigEvent.Release();
                     }
@@ -148,7 +147,7 @@ namespace horizon.CleaningMachineLib.Camera
                     ImageQ.Enqueue(temp);
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
-                    if (_manualTrigger)
+                    if (_manualTrigger && _trigEvent.CurrentCount == 0)
                     {
                         _trigEvent.Release();
                     }
@@ -158,13 +157,12 @@ namespace horizon.CleaningMachineLib.Camera
             {
                 fixed (byte* ptr = &buffer[0])
                 {
-                    image.GenImage1("byte", (int)width, (int)height, (IntPtr)ptr);
-                    var imageRgb = image.CfaToRgb("bayer_bg", "bilinear");
-                    var temp = new CeImage(imageRgb, _index++, _command, _name);
+                    image.GenImageInterleaved((IntPtr)ptr, "bgr", (int)width, (int)height, -1, "byte", (int)width, (int)height, 0, 0, -1, 0);
+                    var temp = new CeImage(image, _index++, _command, _name);
                     ImageQ.Enqueue(temp);
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
-                    if (_manualTrigger)
+                    if (_manualTrigger && _trigEvent.CurrentCount == 0)
                     {
                         _trigEvent.Release();
                     }
@@ -174,13 +172,12 @@ namespace horizon.CleaningMachineLib.Camera
             {
                 fixed (byte* ptr = &buffer[0])
                 {
-                    image.GenImage1("byte", (int)width, (int)height, (IntPtr)ptr);
-                    var imageRgb = image.CfaToRgb("bayer_rg", "bilinear");
-                    var temp = new CeImage(imageRgb, _index++, _command, _name);
+                    image.GenImageInterleaved((IntPtr)ptr, "rgb", (int)width, (int)height, -1, "byte", (int)width, (int)height, 0, 0, -1, 0);
+                    var temp = new CeImage(image, _index++, _command, _name);
                     ImageQ.Enqueue(temp);
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
-                    if (_manualTrigger)
+                    if (_manualTrigger && _trigEvent.CurrentCount == 0)
                     {
                         _trigEvent.Release();
                     }
@@ -489,6 +486,9 @@ namespace horizon.CleaningMachineLib.Camera
 
         private void ClearImageQ()
         {
+            // A signal left by a frame that nobody waited for goes with the frames, so the next
+            // wait is for a new frame.
+            _trigEvent.Wait(0);
             if (_imageQ.IsEmpty)
             {
                 return;

@@ -1,9 +1,11 @@
 // Stand-in for the GigE camera maker's SDK (a device; it can't be had here). Each sub-folder of
 // CameraImages/ beside this dll is one GigE camera whose serial number is the folder's name; its
-// frames are the folder's image files in name order, wrapping round, delivered as 8-bit gray
-// (read through the HALCON stand-in's image class).
+// frames are the folder's image files in name order, wrapping round, delivered as 8-bit gray, or
+// as packed BGR when the file is in colour (read through the HALCON stand-in's image class).
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -328,8 +330,8 @@ namespace MvCamCtrl.NET
         }
 
         /// <summary>
-        /// Reads the next file as 8-bit gray, mirrors it as ReverseX / ReverseY say and hands it to
-        /// the callback.
+        /// Reads the next file as 8-bit gray (Mono8), or packed BGR when it is in colour, mirrors it
+        /// as ReverseX / ReverseY say and hands it to the callback.
         /// </summary>
         private void DeliverFrame()
         {
@@ -339,24 +341,27 @@ namespace MvCamCtrl.NET
                 return;
             }
             var image = new HImage(files[_nextFrame++ % files.Length]);
-            int width = image.Width, height = image.Height;
-            byte[] pixels = image.ToGray(), gray = new byte[width * height];
+            int width = image.Width, height = image.Height, channels = image.CountChannels();
+            byte[] pixels = channels == 1 ? image.ToGray() : Bgr(image), frame = new byte[pixels.Length];
             bool mirrorX = Get(_bools, "ReverseX"), mirrorY = Get(_bools, "ReverseY");
             for (int r = 0; r < height; r++)
             {
                 for (int c = 0; c < width; c++)
                 {
-                    gray[(mirrorY ? height - 1 - r : r) * width + (mirrorX ? width - 1 - c : c)] = pixels[r * width + c];
+                    for (int k = 0; k < channels; k++)
+                    {
+                        frame[((mirrorY ? height - 1 - r : r) * width + (mirrorX ? width - 1 - c : c)) * channels + k] = pixels[(r * width + c) * channels + k];
+                    }
                 }
             }
             var info = new MV_FRAME_OUT_INFO_EX
             {
                 nWidth = (uint)width,
                 nHeight = (uint)height,
-                enPixelType = MvGvspPixelType.PixelType_Gvsp_Mono8,
-                nFrameLen = (uint)gray.Length
+                enPixelType = channels == 1 ? MvGvspPixelType.PixelType_Gvsp_Mono8 : MvGvspPixelType.PixelType_Gvsp_BGR8_Packed,
+                nFrameLen = (uint)frame.Length
             };
-            GCHandle handle = GCHandle.Alloc(gray, GCHandleType.Pinned);
+            GCHandle handle = GCHandle.Alloc(frame, GCHandleType.Pinned);
             try
             {
                 _callback(handle.AddrOfPinnedObject(), ref info, _user);
@@ -364,6 +369,21 @@ namespace MvCamCtrl.NET
             finally
             {
                 handle.Free();
+            }
+        }
+
+        private static byte[] Bgr(HImage image)
+        {
+            using (Bitmap bitmap = image.ToBitmap())
+            {
+                var data = bitmap.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+                var bgr = new byte[image.Width * image.Height * 3];
+                for (int r = 0; r < image.Height; r++)
+                {
+                    Marshal.Copy(data.Scan0 + r * data.Stride, bgr, r * image.Width * 3, image.Width * 3);
+                }
+                bitmap.UnlockBits(data);
+                return bgr;
             }
         }
     }

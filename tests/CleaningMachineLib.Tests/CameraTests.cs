@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
+using System.IO;
 using System.Threading;
 using horizon.CleaningMachineLib.Camera;
 using Xunit;
@@ -68,6 +70,43 @@ namespace horizon.CleaningMachineLib.Tests
 
             Assert.True(count >= 3);
             Assert.Equal(count, _camera.ImageQ.Count);
+        }
+
+        [Fact]
+        public void AColourFrameKeepsItsColoursAndPlace()
+        {
+            Machine.Show(Machine.T1);
+            using (var bitmap = new Bitmap(320, 240))
+            {
+                bitmap.SetPixel(5, 7, Color.FromArgb(200, 100, 20));
+                bitmap.Save(Path.Combine(Machine.Bin, "CameraImages", Machine.T1, "frame0.png"));
+            }
+
+            using (Bitmap frame = _camera.Acquire().Image.ToBitmap())
+            {
+                Assert.Equal(Color.FromArgb(200, 100, 20), frame.GetPixel(5, 7));
+                Assert.Equal(Color.FromArgb(0, 0, 0), frame.GetPixel(6, 7));
+            }
+        }
+
+        [Fact]
+        public void FramesThatNobodyWaitsForLeaveManualAcquireWorking()
+        {
+            Machine.Show(Machine.T1, new Img(10));
+            var camera = (HikGigECamera)_camera;
+            camera.SetTriggerMode(TriggerMode.Software);
+            camera.StartAcquire();
+            try
+            {
+                camera.SendSoftwareTrigger("T1");
+                camera.SendSoftwareTrigger("T1");
+
+                Assert.Equal(10, camera.ManualAcquire().Image.GetGray(0, 0));
+            }
+            finally
+            {
+                camera.StopAcquire();
+            }
         }
 
         [Fact]

@@ -76,6 +76,21 @@ namespace horizon.CleaningMachineLib.Tests
 
             File.WriteAllLines(file, new[] { "Mark", "1,x" });
             Assert.Throws<FormatException>(() => new CarrierCoordinate(file).ReadFile());
+
+            // ", " between the numbers, a leading space, and a locale with a decimal comma.
+            File.WriteAllLines(file, new[] { "Mark", "1.5, 2", " 3.25,4" });
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                carrier = new CarrierCoordinate(file);
+                carrier.ReadFile();
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(new[] { 1.5, 3.25 }, carrier.Marks.Select(p => p.X));
         }
 
         [Fact]
@@ -119,7 +134,7 @@ namespace horizon.CleaningMachineLib.Tests
 
             calib.Calibrate();
 
-            Assert.Equal(0.05, calib.Rms, 9);
+            Assert.Equal(0.1, calib.Rms, 9);
         }
 
         [Fact]

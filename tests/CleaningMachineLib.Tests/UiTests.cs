@@ -66,10 +66,7 @@ namespace horizon.CleaningMachineLib.Tests
                 using (var form = new Form { Width = 900, Height = 700 })
                 using (var timer = new Timer { Interval = 100 })
                 {
-                    var edit = new ProjectEdit { Dock = DockStyle.Fill };
-                    form.Controls.Add(edit);
-                    form.Show();
-                    Application.DoEvents();
+                    var edit = ShowEdit(form);
                     string tools = "";
                     timer.Tick += (s, e) =>
                     {
@@ -126,6 +123,67 @@ namespace horizon.CleaningMachineLib.Tests
             Assert.Equal(7, project["T2吸嘴盘位置"].Camera.ExposureTime);
             Assert.Equal(1.5, project.NozzlePosition.X);
             Assert.True(File.Exists(Path.Combine(folder, "T1上料载具mark定位.job")));
+        }
+
+        [Fact]
+        public void ProjectEditRecoversFromARefusedNameAndAFailedSave()
+        {
+            // A file where the recipe "SaveFails" would have its folder, and a recipe with no jobs.
+            File.WriteAllText(Path.Combine(App.ProductFolder, "SaveFails"), "");
+            new Project { Name = "NoJobs" }.Save(App.ProductFolder);
+            try
+            {
+                Machine.OnUiThread(() =>
+                {
+                    using (var form = new Form { Width = 900, Height = 700 })
+                    using (var timer = new Timer { Interval = 100 })
+                    {
+                        var edit = ShowEdit(form);
+                        int messages = 0;
+                        timer.Tick += (s, e) =>
+                        {
+                            foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
+                            {
+                                messages++;
+                                dialog.Close();
+                            }
+                        };
+                        timer.Start();
+
+                        CleaningVisionFunctions.LoadProject("NoJobs");
+                        edit.UpdateProject();
+                        Assert.Empty(Find<TreeView>(edit, "treeView1").Nodes);
+
+                        // "TestProduct" is there already: a new name that differs only in case is refused.
+                        Click(edit, "btnAddNew");
+                        Find<TextBox>(edit, "txtProjectName").Text = "testproduct";
+                        Click(edit, "btnConfirm");
+                        Assert.Equal(1, messages);
+                        Assert.False(Find<Button>(edit, "btnAdd").Enabled);
+
+                        Find<TextBox>(edit, "txtProjectName").Text = "SaveFails";
+                        Click(edit, "btnConfirm");
+                        Click(edit, "btnSave");
+                        timer.Stop();
+                        Assert.Equal(2, messages);
+                        Assert.True(Find<Button>(edit, "btnSave").Enabled);
+                    }
+                });
+            }
+            finally
+            {
+                File.Delete(Path.Combine(App.ProductFolder, "SaveFails"));
+                Directory.Delete(Path.Combine(App.ProductFolder, "NoJobs"), true);
+            }
+        }
+
+        private static ProjectEdit ShowEdit(Form form)
+        {
+            var edit = new ProjectEdit { Dock = DockStyle.Fill };
+            form.Controls.Add(edit);
+            form.Show();
+            Application.DoEvents();
+            return edit;
         }
 
         private static HSmartWindowControl Window(MainDisplay display, string field)
