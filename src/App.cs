@@ -120,7 +120,7 @@ namespace horizon.CleaningMachineLib
             SetMovingCameraCalib();
             StationaryCameraCalib = new StationaryCameraCalib();
             StationaryCameraCalib.Load();
-            StationaryCameraCalib.LoadegisterPosition();
+            StationaryCameraCalib.LoadRegisterPosition();
             MovingCamCalJob = new ToolGroup("MovingCal");
             StationaryCamCalJob = new ToolGroup("StationaryCal");
             // Both job files share the VisionJob folder, so creating it once from the

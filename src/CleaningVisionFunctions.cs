@@ -841,13 +841,13 @@ namespace horizon.CleaningMachineLib
             {
                 throw new ArgumentException("Mark 数据少于2个");
             }
-            halcon::HTuple _targetMarkX, _targetMarkY;
-            _targetMarkX = new halcon::HTuple();
-            _targetMarkY = new halcon::HTuple();
+            halcon::HTuple targetMarkX, targetMarkY;
+            targetMarkX = new halcon::HTuple();
+            targetMarkY = new halcon::HTuple();
             foreach (var markPos in marks)
             {
-                _targetMarkX.Append(markPos.X);
-                _targetMarkY.Append(markPos.Y);
+                targetMarkX.Append(markPos.X);
+                targetMarkY.Append(markPos.Y);
             }
             double tx, ty;
             using (var lastMarkX = new halcon::HTuple())
@@ -863,11 +863,11 @@ namespace horizon.CleaningMachineLib
                     {
                         if (marks.Count > 2)
                         {
-                            homMat2D.VectorToHomMat2d(lastMarkX, lastMarkY, _targetMarkY, _targetMarkX); // x,y NG
+                            homMat2D.VectorToHomMat2d(lastMarkX, lastMarkY, targetMarkY, targetMarkX); // x,y NG
                         }
                         else
                         {
-                            homMat2D.VectorToSimilarity(lastMarkX, lastMarkY, _targetMarkY, _targetMarkX); // x,y NG
+                            homMat2D.VectorToSimilarity(lastMarkX, lastMarkY, targetMarkY, targetMarkX); // x,y NG
                         }
                         {
                             homMat2D.HomMat2dToAffinePar(out double sx, out double sy, out double phi, out double thetaX, out double thetaY);

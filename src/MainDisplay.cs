@@ -126,7 +126,7 @@ namespace horizon.CleaningMachineLib
                     _hSmartWindowControl1, _hSmartWindowControl2
                 };
 
-                _hSmartWindowControl1.MouseWheel += new MouseEventHandler(hSmartWindowControl1_HMouseWheel);
+                _hSmartWindowControl1.MouseWheel += new MouseEventHandler(hSmartWindowControl1_MouseWheel);
                 _hSmartWindowControl2.MouseWheel += new MouseEventHandler(hSmartWindowControl2_MouseWheel);
 
                 _crossGraphics = new StaticGraphic[2];
@@ -142,7 +142,7 @@ namespace horizon.CleaningMachineLib
             _hSmartWindowControl2.HSmartWindowControl_MouseWheel(sender, e2);
         }
 
-        private void hSmartWindowControl1_HMouseWheel(object sender, MouseEventArgs e)
+        private void hSmartWindowControl1_MouseWheel(object sender, MouseEventArgs e)
         {
             var loc = _hSmartWindowControl1.Location;
             MouseEventArgs e2 = new MouseEventArgs(e.Button, e.Clicks, e.X - loc.X, e.Y - loc.Y, e.Delta);

@@ -7,19 +7,19 @@ namespace horizon.CleaningMachineLib
     {
         private double _x;
         private double _y;
-        private double _rotaion;
+        private double _rotation;
 
         public Pose2D(double x, double y, double rotation)
         {
             _x = x;
             _y = y;
-            _rotaion = rotation;
+            _rotation = rotation;
         }
 
         public double X { get { return _x; } }
 
         public double Y { get { return _y; } }
 
-        public double Rotation { get { return _rotaion; } }
+        public double Rotation { get { return _rotation; } }
     }
 }

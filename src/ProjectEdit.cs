@@ -561,8 +561,8 @@ namespace horizon.CleaningMachineLib {
                 // The camera index is read from the second character of the trigger command, so
                 // "T1..." selects index 0 and "T2..." index 1. A command shorter than two
                 // characters or with a non-digit there throws, which the catch below reports.
-                string cancmd = _selectedVisionJob.TriggerCommand.Substring(1, 1);
-                cmbSelectCamera.SelectedIndex = Convert.ToInt32(cancmd) - 1;
+                string cameraNumber = _selectedVisionJob.TriggerCommand.Substring(1, 1);
+                cmbSelectCamera.SelectedIndex = Convert.ToInt32(cameraNumber) - 1;
                 numExposure.Value = (decimal)_selectedVisionJob.Camera.ExposureTime;
                 UpdateTestResult(_selectedVisionJob.TestResult);
                 btnLive.Enabled = true;

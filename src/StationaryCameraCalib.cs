@@ -262,7 +262,7 @@ namespace horizon.CleaningMachineLib
             }
         }
 
-        public void LoadegisterPosition()
+        public void LoadRegisterPosition()
         {
             string fileName = Path.Combine(App.CalibFolder, "StationaryRegisterPosition.cal");
             if (!File.Exists(fileName)) {
