@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using static horizon.CleaningMachineLib.CleaningVisionFunctions;
 
 namespace horizon.CleaningMachineLib
 {
@@ -37,7 +36,7 @@ namespace horizon.CleaningMachineLib
         {
             if (!App.MovingCameraCalib.Calibrated)
             {
-                throw new Exception(String.Format("NOT calibrated"));
+                throw new Exception("NOT calibrated");
             }
             _App.LoadProject(Path.Combine(App.ProductFolder, name, name + ".hvs"));
         }
@@ -47,7 +46,7 @@ namespace horizon.CleaningMachineLib
         {
             if (!App.MovingCameraCalib.Calibrated)
             {
-                throw new Exception(String.Format("NOT calibrated"));
+                throw new Exception("NOT calibrated");
             }
             App.MovingCameraCalib.SetMatchPoint(new PointD(x, y));
         }
@@ -116,8 +115,7 @@ namespace horizon.CleaningMachineLib
             }
             CameraCollection.Instance[cameraName].SetExposure(job.Camera.ExposureTime);
 
-            CeImage image = null;
-            image = Acquire(cameraName);
+            CeImage image = Acquire(cameraName);
 
             if (image == null)
             {
@@ -183,8 +181,7 @@ namespace horizon.CleaningMachineLib
                 throw new ArgumentNullException("Job " + cameraName + T1VisionJobNames[(int)T1VisionJobType.CarrierDataCodeHole] + "为空");
             }
             CameraCollection.Instance[cameraName].SetExposure(job.Camera.ExposureTime);
-            CeImage image = null;
-            image = Acquire(cameraName);
+            CeImage image = Acquire(cameraName);
 
             if (image == null)
             {
@@ -194,7 +191,7 @@ namespace horizon.CleaningMachineLib
             job.InputImage = image;
             job.Run();
             job.TestResult.ShowGraphics = showGraphics;
-            result = (bool)job.TestResult.ItemFlags[0];
+            result = job.TestResult.ItemFlags[0];
             if (!job.TestResult.TotalResult)
             {
                 if (job.TestResult.Exception != null)
@@ -241,8 +238,7 @@ namespace horizon.CleaningMachineLib
                 throw new ArgumentNullException("Job " + cameraName + T1VisionJobNames[(int)T1VisionJobType.CleaningCarrierType] + "为空");
             }
             CameraCollection.Instance[cameraName].SetExposure(job.Camera.ExposureTime);
-            CeImage image = null;
-            image = Acquire(cameraName);
+            CeImage image = Acquire(cameraName);
 
 
             if (image == null)
@@ -252,7 +248,7 @@ namespace horizon.CleaningMachineLib
             job.InputImage = image;
             job.Run();
             job.TestResult.ShowGraphics = showGraphics;
-            result = (bool)job.TestResult.ItemFlags[0];
+            result = job.TestResult.ItemFlags[0];
             if (!job.TestResult.TotalResult)
             {
                 if (job.TestResult.Exception != null)
@@ -314,8 +310,7 @@ namespace horizon.CleaningMachineLib
                 throw new ArgumentNullException("Job " + cameraName + T1VisionJobNames[(int)T1VisionJobType.SupplyCarrierNozzle] + "为空");
             }
             CameraCollection.Instance[cameraName].SetExposure(job.Camera.ExposureTime);
-            CeImage image = null;
-            image = Acquire(cameraName);
+            CeImage image = Acquire(cameraName);
 
 
             if (image == null)
@@ -326,7 +321,7 @@ namespace horizon.CleaningMachineLib
             job.Run();
             job.TestResult.ShowGraphics = showGraphics;
             //上料台是否有吸嘴
-            result = (bool)job.TestResult.ItemFlags[0];
+            result = job.TestResult.ItemFlags[0];
             double mX, mY;
             PointD point;
             if (job.TestResult.Data.Count >= 3)
@@ -429,7 +424,7 @@ namespace horizon.CleaningMachineLib
             job.Run();
             job.TestResult.ShowGraphics = showGraphics;
             //上料台是否有吸嘴
-            result = (bool)job.TestResult.ItemFlags[0];
+            result = job.TestResult.ItemFlags[0];
             dataCode = (string)job.TestResult.Data[0];
 
             if (_mainDisplay != null)
@@ -481,7 +476,7 @@ namespace horizon.CleaningMachineLib
             job.Run();
             if (job.TestResult.TotalResult)
             {
-                result = (bool)job.TestResult.ItemFlags[0];
+                result = job.TestResult.ItemFlags[0];
             }
             return result;
         }
@@ -534,7 +529,7 @@ namespace horizon.CleaningMachineLib
             job.Run();
             job.TestResult.ShowGraphics = showGraphics;
             //清洗台喷嘴状态
-            result = (bool)job.TestResult.ItemFlags[0];
+            result = job.TestResult.ItemFlags[0];
             double mX, mY;
             PointD point;
             if (job.TestResult.TotalResult)
@@ -610,7 +605,7 @@ namespace horizon.CleaningMachineLib
             job.Run();
             job.TestResult.ShowGraphics = showGraphics;
             //缓存台喷嘴状态
-            result = (bool)job.TestResult.ItemFlags[0];
+            result = job.TestResult.ItemFlags[0];
             if (_mainDisplay != null)
             {
                 _mainDisplay.ShowResult(job.TestResult);
@@ -773,7 +768,7 @@ namespace horizon.CleaningMachineLib
             }
             if (!App.StationaryCameraCalib.Calibrated)
             {
-                throw new Exception(String.Format("NOT calibrated"));
+                throw new Exception("NOT calibrated");
             }
             VisionJob job = _App.CurrentProject[cameraName + T2VisionJobNames[(int)visionJobType]];
             if (job == null)
@@ -1023,7 +1018,7 @@ namespace horizon.CleaningMachineLib
             }
             job.InputImage = image;
             job.Run();
-            result = (bool)job.TestResult.ItemFlags[0];
+            result = job.TestResult.ItemFlags[0];
 
             job.TestResult.ShowGraphics = showGraphics;
             if (_mainDisplay != null)
@@ -1069,7 +1064,7 @@ namespace horizon.CleaningMachineLib
             App.MovingCameraCalib.Transform(lx, ly, currentPosition, out point);
             PointD markPos = App.MovingCameraCalib.MatchPoint;
             App.MarkOffsetX = markPos.X - point.X;
-            App.MarkOffsetY = App.MovingCameraCalib.MatchPoint.Y - point.Y;
+            App.MarkOffsetY = markPos.Y - point.Y;
             SimpleLog.Info(String.Format("Mark offset X:{0:F3}, Y:{1:F3}", App.MarkOffsetX, App.MarkOffsetY), true);
         }
 

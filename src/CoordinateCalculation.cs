@@ -102,9 +102,7 @@ namespace horizon.CleaningMachineLib
             // Negative model angles are shifted into [0, 360) to match the normalisation of
             // fromPos.
             double angle = (_modelPosition.Rotation < 0 ? _modelPosition.Rotation + 360 : _modelPosition.Rotation);
-            Pose2D pot_Aim = new Pose2D(_modelPosition.X + refX, _modelPosition.Y + refY, angle);
-
-            return pot_Aim;
+            return new Pose2D(_modelPosition.X + refX, _modelPosition.Y + refY, angle);
 
         }
 

@@ -195,13 +195,13 @@ namespace horizon.CleaningMachineLib
             int index = Convert.ToInt32(cmd.Substring(1)) - 1;
             ShowImage(result.OutputImage.Image, index);
 
-            // Result graphics are drawn after the image so they appear on top of it. Entries that
-            // are not StaticGraphic are skipped.
+            // Result graphics are drawn after the image so they appear on top of it. Null entries
+            // are skipped.
             if (result.ShowGraphics)
             {
                 for (int i = 0; i < result.Graphics.Count; i++)
                 {
-                    StaticGraphic graphic = result.Graphics[i] as StaticGraphic;
+                    StaticGraphic graphic = result.Graphics[i];
                     if (graphic != null)
                     {
                         _windowControls[index].HalconWindow.DispObj(graphic.Graphic);

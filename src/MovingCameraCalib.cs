@@ -210,8 +210,7 @@ namespace horizon.CleaningMachineLib
                 throw new ArgumentOutOfRangeException("标定的点少于3个");
             }
 
-            string fileName = string.Empty;
-            fileName = System.IO.Path.Combine(App.CalibFolder, "points.cal");
+            string fileName = System.IO.Path.Combine(App.CalibFolder, "points.cal");
             if (System.IO.File.Exists(fileName) && System.Windows.Forms.MessageBox.Show("已存在标定文件，是否覆盖？", "询问", MessageBoxButtons.OKCancel,
                 MessageBoxIcon.Question) != System.Windows.Forms.DialogResult.OK)
             {
@@ -237,8 +236,7 @@ namespace horizon.CleaningMachineLib
         public void Load()
         {
             Clear();
-            string fileName = string.Empty;
-            fileName = System.IO.Path.Combine(App.CalibFolder, "points.cal");
+            string fileName = System.IO.Path.Combine(App.CalibFolder, "points.cal");
             if (!System.IO.File.Exists(fileName))
             {
                 return;

@@ -112,9 +112,7 @@ namespace horizon.CleaningMachineLib
                 var pointPair = sameAnglePointPairs[i];
                 // Axis X and Y are swapped on purpose so the fit maps (row, column) to (axisY,
                 // axisX), matching how AffineTransPoint2d is read back in Transform.
-                PointPair pointPair1 = new PointPair(pointPair.Row, sameAnglePointPairs[i].Column, 
-                    sameAnglePointPairs[i].AxisY, sameAnglePointPairs[i].AxisX, 0);
-                calib.Add(pointPair1);
+                calib.Add(new PointPair(pointPair.Row, pointPair.Column, pointPair.AxisY, pointPair.AxisX, 0));
             }
             calib.Calibrate();
             // Calibrated and Rms come from the point-to-point fit, so a failed fit leaves

@@ -38,21 +38,21 @@ namespace horizon.CleaningMachineLib.Calib
                 // Angles within 0.01 of the base count as equal, so small encoder jitter still
                 // groups together.
                 if (Math.Abs(point.Angle - baseAngle) < _epsilon) {
-                    SameAnglePoints.Add(_pointPairs[i]);
+                    SameAnglePoints.Add(point);
                 }
             }
 
             // The last pair is the reference position; pairs within 0.01 on both axes of it go
             // into SameCoordPoints, and it matches itself unless it is index 0.
-            PointPair basePointPair1 = _pointPairs[_pointPairs.Count - 1];
-            PointD basePoint = new PointD(basePointPair1.AxisX, _pointPairs[_pointPairs.Count - 1].AxisY);
+            PointPair lastPointPair = _pointPairs[_pointPairs.Count - 1];
+            PointD basePoint = new PointD(lastPointPair.AxisX, lastPointPair.AxisY);
             // Starts at 1 like the angle loop, so pair 0 is excluded from both groups.
             for(int i = 1; i < _pointPairs.Count; i++)
             {
                 PointPair point = _pointPairs[i];
                 if (Math.Abs(point.AxisX - basePoint.X) < _epsilon) {
-                    if(Math.Abs(_pointPairs[i].AxisY - basePoint.Y) < _epsilon) {
-                        SameCoordPoints.Add(_pointPairs[i]);
+                    if(Math.Abs(point.AxisY - basePoint.Y) < _epsilon) {
+                        SameCoordPoints.Add(point);
                     }
                 }
             }

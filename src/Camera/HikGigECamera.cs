@@ -76,8 +76,7 @@ namespace horizon.CleaningMachineLib.Camera
                 fixed (byte* ptr = &buffer[0])
                 {
                     image.GenImage1("byte", (int)width, (int)height, (IntPtr)ptr);
-                    var temp = new CeImage(image, _index++, _command, _name);
-                    ImageQ.Enqueue(temp);
+                    ImageQ.Enqueue(new CeImage(image, _index++, _command, _name));
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
 
@@ -95,8 +94,7 @@ namespace horizon.CleaningMachineLib.Camera
                 {
                     image.GenImage1("byte", (int)width, (int)height, (IntPtr)ptr);
                     var imageRgb = image.CfaToRgb("bayer_gb", "bilinear");
-                    var temp = new CeImage(imageRgb, _index++, _command, _name);
-                    ImageQ.Enqueue(temp);
+                    ImageQ.Enqueue(new CeImage(imageRgb, _index++, _command, _name));
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
                     if (_manualTrigger && _trigEvent.CurrentCount == 0)
@@ -111,8 +109,7 @@ namespace horizon.CleaningMachineLib.Camera
                 {
                     image.GenImage1("byte", (int)width, (int)height, (IntPtr)ptr);
                     var imageRgb = image.CfaToRgb("bayer_bg", "bilinear");
-                    var temp = new CeImage(imageRgb, _index++, _command, _name);
-                    ImageQ.Enqueue(temp);
+                    ImageQ.Enqueue(new CeImage(imageRgb, _index++, _command, _name));
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
                     if (_manualTrigger && _trigEvent.CurrentCount == 0)
@@ -127,8 +124,7 @@ namespace horizon.CleaningMachineLib.Camera
                 {
                     image.GenImage1("byte", (int)width, (int)height, (IntPtr)ptr);
                     var imageRgb = image.CfaToRgb("bayer_gr", "bilinear");
-                    var temp = new CeImage(imageRgb, _index++, _command, _name);
-                    ImageQ.Enqueue(temp);
+                    ImageQ.Enqueue(new CeImage(imageRgb, _index++, _command, _name));
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
                     if (_manualTrigger && _trigEvent.CurrentCount == 0)
@@ -143,8 +139,7 @@ namespace horizon.CleaningMachineLib.Camera
                 {
                     image.GenImage1("byte", (int)width, (int)height, (IntPtr)ptr);
                     var imageRgb = image.CfaToRgb("bayer_rg", "bilinear");
-                    var temp = new CeImage(imageRgb, _index++, _command, _name);
-                    ImageQ.Enqueue(temp);
+                    ImageQ.Enqueue(new CeImage(imageRgb, _index++, _command, _name));
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
                     if (_manualTrigger && _trigEvent.CurrentCount == 0)
@@ -158,8 +153,7 @@ namespace horizon.CleaningMachineLib.Camera
                 fixed (byte* ptr = &buffer[0])
                 {
                     image.GenImageInterleaved((IntPtr)ptr, "bgr", (int)width, (int)height, -1, "byte", (int)width, (int)height, 0, 0, -1, 0);
-                    var temp = new CeImage(image, _index++, _command, _name);
-                    ImageQ.Enqueue(temp);
+                    ImageQ.Enqueue(new CeImage(image, _index++, _command, _name));
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
                     if (_manualTrigger && _trigEvent.CurrentCount == 0)
@@ -173,8 +167,7 @@ namespace horizon.CleaningMachineLib.Camera
                 fixed (byte* ptr = &buffer[0])
                 {
                     image.GenImageInterleaved((IntPtr)ptr, "rgb", (int)width, (int)height, -1, "byte", (int)width, (int)height, 0, 0, -1, 0);
-                    var temp = new CeImage(image, _index++, _command, _name);
-                    ImageQ.Enqueue(temp);
+                    ImageQ.Enqueue(new CeImage(image, _index++, _command, _name));
                     _imageWidth = (int)width;
                     _imageHeight = (int)height;
                     if (_manualTrigger && _trigEvent.CurrentCount == 0)

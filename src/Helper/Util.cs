@@ -28,8 +28,7 @@ namespace horizon.CleaningMachineLib.Helper
             // result without a null check.
             if (appSection.Settings.AllKeys.Contains(key))
             {
-                string value = appSection.Settings[key].Value;
-                return value;
+                return appSection.Settings[key].Value;
             }
             return string.Empty;
         }
