@@ -185,8 +185,7 @@ namespace horizon.CleaningMachineLib {
         }
         //根据combox选择的相机名称返回一个相机
         private ICamera GetSelectedCamera() {
-            var camera = CameraCollection.Instance[_selectedCamera];
-            return camera;
+            return CameraCollection.Instance[_selectedCamera];
         }
         /// <summary>
         /// 点击“新增专案”按钮，新建专案，此时为空
@@ -589,9 +588,9 @@ namespace horizon.CleaningMachineLib {
         sb.Append(Environment.NewLine);
       }
       sb.Append($"Name: {testResult.Command} {(testResult.TotalResult?"OK":"NG")}, Message {testResult.Message}\r\n");
-      // The nozzle pose is only computed for the T2 task whose name sits at index 20 of
-      // T2VisionJobNames; the command must equal "T2" plus that name exactly.
-      if (testResult.Command == "T2"+CleaningVisionFunctions.T2VisionJobNames[20]) {
+      // The nozzle pose is only computed for the T2 nozzle position task; the command must equal
+      // "T2" plus that name exactly.
+      if (testResult.Command == "T2"+CleaningVisionFunctions.T2VisionJobNames[(int)CleaningVisionFunctions.T2VisionJobType.NozzlePosition]) {
         //计算吸嘴在机械坐标下的位置和旋转角度
         var s = GetNozzlePose(testResult);
         sb.Append(s);
