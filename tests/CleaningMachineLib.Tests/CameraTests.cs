@@ -9,7 +9,7 @@ using Xunit;
 namespace horizon.CleaningMachineLib.Tests
 {
     /// <summary>
-    /// J21: HikGigECamera through ICamera, on the camera-SDK stand-in.
+    /// HikGigECamera through ICamera, on the camera-SDK stand-in.
     /// </summary>
     [Collection("Machine")]
     public class CameraTests

@@ -20,7 +20,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J01_InitCreatesFoldersOpensCamerasAndLoadsData()
+        public void InitCreatesFoldersOpensCamerasAndLoadsData()
         {
             Assert.True(Directory.Exists(Path.Combine(Machine.Bin, "Log", DateTime.Now.ToString("yyyyMM"))));
             Assert.True(Directory.Exists(Path.Combine(Machine.Bin, "Products")));
@@ -32,7 +32,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J02_LoadProjectReadsJobsToolGroupsAndPositions()
+        public void LoadProjectReadsJobsToolGroupsAndPositions()
         {
             Project project = F._App.CurrentProject;
 
@@ -48,7 +48,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J05_ReadCarrierDataCodeReadsTheCodeAndSavesTheImage()
+        public void ReadCarrierDataCodeReadsTheCodeAndSavesTheImage()
         {
             Machine.Show(Machine.T1, new Img().Qr("CARRIER-7", 60, 100));
             string file = Path.Combine(Machine.Bin, "carrier.jpg");
@@ -64,7 +64,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J06_ReadCarrierDataCodeHoleIsNullWhenTheJobThrows()
+        public void ReadCarrierDataCodeHoleIsNullWhenTheJobThrows()
         {
             Machine.Show(Machine.T1, new Img().Disc(180, 100, 10));
             Assert.True(F.ReadCarrierDataCodeHole());
@@ -78,7 +78,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J07_ReadCleaningCarrierTypeTellsTheType()
+        public void ReadCleaningCarrierTypeTellsTheType()
         {
             Machine.Show(Machine.T1, new Img().Disc(180, 100, 10));
 
@@ -86,7 +86,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J08_SupplyCarrierGivesPresencePositionAndTwoCodes()
+        public void SupplyCarrierGivesPresencePositionAndTwoCodes()
         {
             Machine.Show(Machine.T1, new Img().Qr("N-LEFT", 10, 20).Qr("N-RIGHT", 10, 200).Disc(180, 200, 12));
 
@@ -104,7 +104,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J09_SupplyCarrierCodeCountsAsPresence()
+        public void SupplyCarrierCodeCountsAsPresence()
         {
             Machine.Show(Machine.T1, new Img().Qr("N-9", 10, 20));
 
@@ -113,7 +113,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J10_CleaningCarrierNozzleGivesItsPosition()
+        public void CleaningCarrierNozzleGivesItsPosition()
         {
             Machine.Show(Machine.T1, new Img().Disc(150, 240, 12));
 
@@ -125,7 +125,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J11_BufferCarrierWithoutNozzleIsEmpty()
+        public void BufferCarrierWithoutNozzleIsEmpty()
         {
             Machine.Show(Machine.T1, new Img());
 
@@ -133,7 +133,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J12_MarksAreMappedThroughTheMovingCalibration()
+        public void MarksAreMappedThroughTheMovingCalibration()
         {
             Machine.Show(Machine.T1, new Img().Disc(90, 250, 8));
             PointD expected = Machine.Moving(90, 250, 11, 22);
@@ -157,7 +157,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J13_NozzlePositionGoesThroughTheStationaryCalibrationAndRotationCentre()
+        public void NozzlePositionGoesThroughTheStationaryCalibrationAndRotationCentre()
         {
             Machine.Show(Machine.T2, new Img().Disc(60, 150, 8).Disc(180, 170, 8));
 
@@ -174,7 +174,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J14_InspectNozzleEndMeasuresBothAreasAndDefaultOnlyGrabs()
+        public void InspectNozzleEndMeasuresBothAreasAndDefaultOnlyGrabs()
         {
             var image = new Img().Disc(120, 160, 30).Disc(120, 160, 10, 128);
             Machine.Show(Machine.T2, image);
@@ -190,7 +190,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J15_InspectGripperNozzleSeesTheNozzle()
+        public void InspectGripperNozzleSeesTheNozzle()
         {
             Machine.Show(Machine.T2, new Img().Disc(120, 160, 20));
 
@@ -198,7 +198,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J16_DiffSupplyCarrierCoverSubtractsTheStandard()
+        public void DiffSupplyCarrierCoverSubtractsTheStandard()
         {
             F.DiffSupplyCarrierCover(10.5, 3, 10, 4, out double dx, out double dy);
 
@@ -206,7 +206,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J17_HolesAreMappedThroughTheMarks()
+        public void HolesAreMappedThroughTheMarks()
         {
             // Carrier (x, y) lies at machine X = 100 + y, Y = 200 + x.
             F.GetCarrierHolesGripperPositions("SupplyCarrier", new List<PointD> { new PointD(100, 200), new PointD(100, 300), new PointD(160, 300) }, out var holes);
@@ -223,7 +223,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J18_PhotographyPositionIsTheHoleLessTheCameraOffset()
+        public void PhotographyPositionIsTheHoleLessTheCameraOffset()
         {
             F.GetCarrierHolePhotographyPosition(new List<PointD> { new PointD(110, 210) }, out var positions);
 
@@ -232,7 +232,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J19_MovingCamAndGripperOffsetOnlyWhenCalibrated()
+        public void MovingCamAndGripperOffsetOnlyWhenCalibrated()
         {
             Assert.True(F.GetMovingCamAndGrisperOffset(out double x, out double y));
             Assert.Equal(-30, x, 6);
@@ -242,7 +242,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J20_MatchPointMovesLaterResults()
+        public void MatchPointMovesLaterResults()
         {
             Machine.Show(Machine.T1, new Img().Disc(90, 250, 8));
             try

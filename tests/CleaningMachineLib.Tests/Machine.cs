@@ -242,7 +242,7 @@ namespace horizon.CleaningMachineLib.Tests
     }
 
     /// <summary>
-    /// The collection "Shutdown" (J22 closes the cameras) runs after the others.
+    /// The collection "Shutdown" (Finalizing closes the cameras) runs after the others.
     /// </summary>
     public class ShutdownLast : ITestCollectionOrderer
     {

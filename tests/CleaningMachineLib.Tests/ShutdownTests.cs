@@ -10,7 +10,7 @@ namespace horizon.CleaningMachineLib.Tests
     public class ShutdownTests
     {
         [Fact]
-        public void J22_FinalizingClosesTheCameras()
+        public void FinalizingClosesTheCameras()
         {
             Machine.Use();
             Assert.True(CameraCollection.Instance["T1"].Exposure > 0);

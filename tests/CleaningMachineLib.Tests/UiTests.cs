@@ -22,7 +22,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J04_ResultOfAT2JobShowsInTheSecondWindowWithItsGraphics()
+        public void ResultOfAT2JobShowsInTheSecondWindowWithItsGraphics()
         {
             Machine.Show(Machine.T2, new Img().Disc(60, 150, 8).Disc(180, 170, 8));
             Machine.OnUiThread(() =>
@@ -54,7 +54,7 @@ namespace horizon.CleaningMachineLib.Tests
         }
 
         [Fact]
-        public void J03_ProjectEditMakesARecipeThatLoadsAgain()
+        public void ProjectEditMakesARecipeThatLoadsAgain()
         {
             string folder = Path.Combine(App.ProductFolder, "EditTest");
             if (Directory.Exists(folder))
